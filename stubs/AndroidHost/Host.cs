@@ -65,7 +65,7 @@ namespace AndroidHost
             {
                 Drawer.NotifyRowTapped(0, n - 1, null);
             }
-            else if (line.StartsWith("link ") && renderers.Count > 0)
+            else if (line.StartsWith("link "))
             {
                 renderers[0].Post(line.Substring(5).Trim(), WebNavigationEvent.NewPage);
             }
@@ -81,18 +81,18 @@ namespace AndroidHost
         void Show()
         {
             var detail = MainPage.Detail;
+            var leaving = new List<WebViewRenderer>();
             if (detail != shownDetail)
             {
-                var leaving = renderers;
+                leaving = renderers;
                 shownDetail?.SendDisappearing();
                 detail.SendAppearing();
                 renderers = ((IElementController)detail).Descendants().OfType<VideoWebView>()
                     .Select(webView => new WebViewRenderer(webView)).ToList();
-                PlatformServices.RunUntilIdle();
-                leaving.ForEach(renderer => renderer.Detach());
                 shownDetail = detail;
             }
             PlatformServices.RunUntilIdle();
+            leaving.ForEach(renderer => renderer.Detach());
 
             var page = ((NavigationPage)detail).CurrentPage;
             Console.WriteLine($"[{page.Title}] {renderers.FirstOrDefault()?.Url}");
