@@ -103,6 +103,7 @@ namespace pacquiaovideo.Views
                     // Re-adding appends the ad layout after the web view, matching its place in
                     // the XAML.
                     StackLayoutMap.Children.Add(StackLayoutAds); //show ads
+                    mainSelect = 3;
                 }
             }
             else

@@ -92,6 +92,7 @@ namespace pacquiaovideo.Views
                     // Adding StackLayoutAds again puts it back at the end of StackLayoutMap, below
                     // the web view.
                     StackLayoutMap.Children.Add(StackLayoutAds);
+                    mainSelect = 3;
                 }
             }
             else
